@@ -13,8 +13,8 @@ namespace ProcessWatcherWin7
             if (args.Length < 2) return;
 
             var rescannTimer = DefaultOrArgumentTimer(3000, args[0]);
-            // Remaining arguments are joined with no separator between them.
-            var processToStart = args.Skip(1).Aggregate((a, b) => a + b);
+            // Remaining arguments are joined with one space, as a path with spaces arrives split at them.
+            var processToStart = args.Skip(1).Aggregate((a, b) => a + " " + b);
 
             //Inital Starup of Start process
             DetectedClose(processToStart, true);
